@@ -55,8 +55,7 @@ namespace EvviTro
         /// </summary>
         private void OnEnable()
         {
-            // Both events only rerun the transition with the current currentState; they never
-            // change it themselves.
+            // Each event sets currentState and runs the transition at once.
             AmalgamationMovement.OnAmalgamationDissappeared += HandleAmalgamationDissappeared;
             CaptureZone.OnAmalgamationTriggered += HandleAmalgamationTriggered;
         }
@@ -74,13 +73,13 @@ namespace EvviTro
 
         private void HandleAmalgamationDissappeared(GameObject amalgamation)
         {
-            // Nothing sets currentState here, so when it already equals lastState the layer fades
-            // out and back in together and the stinger replays.
+            currentState = MusicState.Normal;
             OnStateChanged();
         }
 
         private void HandleAmalgamationTriggered(GameObject[] players, Vector2 position)
         {
+            currentState = MusicState.Amalgamation;
             OnStateChanged();
         }
 
