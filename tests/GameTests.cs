@@ -184,6 +184,7 @@ namespace EvviTro.Tests
             Keys();
             Run(600);
             Assert.Equal(100f, Score);
+            Assert.Equal(0, Count("Attract Effect(Clone)"));
             Assert.Equal(Vector2.zero, (Vector2)enemy.transform.position);
             Assert.Equal(AnimationState.NPCSleep, look.state);
         }
