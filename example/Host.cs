@@ -19,7 +19,7 @@ namespace EvviTro.Example
 
         public static GameObject enemy, burstEnemy, bigEnemy;
         private static GameObject distraction, scorePopup, deathEffect, controller;
-        public static readonly List<Gamepad> Pads = new List<Gamepad>();
+        private static readonly List<Gamepad> pads = new List<Gamepad>();
 
         // Per scene: button, the object whose method it calls, the method, the CanvasGroup it sits in.
         private static readonly (string button, string target, string method, string group)[][] buttons =
@@ -245,11 +245,11 @@ namespace EvviTro.Example
                     return true;
                 case "pad" when words.Length >= 4 && int.TryParse(words[1], out int n) && n > 0
                     && float.TryParse(words[2], out float x) && float.TryParse(words[3], out float y):
-                    while (Pads.Count < n)
+                    while (pads.Count < n)
                     {
-                        Pads.Add(new Gamepad());
+                        pads.Add(new Gamepad());
                     }
-                    Pads[n - 1].Input(new Vector2(x, y), words.Length > 4 && words[4] == "south");
+                    pads[n - 1].Input(new Vector2(x, y), words.Length > 4 && words[4] == "south");
                     return true;
                 case "run" when words.Length == 2 && int.TryParse(words[1], out int frames):
                     for (int i = 0; i < frames && !Engine.Quit; i++)
