@@ -115,16 +115,17 @@ namespace EvviTro
                     {
                         isStretching = true;
                         audioSource.PlayOneShot(stretch);
-                        stretchMaterial.SetVector("_Direction", playerInputs[0].Move.normalized);
-                        // Target strength scales with how opposed the sticks are. A dot of -0.9
-                        // targets 0.27, and a dot of -1 targets the cap of 0.3.
-                        stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(angleBetween * -1) * 0.3f, Time.deltaTime * 5f));
                     }
+                    stretchMaterial.SetVector("_Direction", playerInputs[0].Move.normalized);
+                    // Target strength scales with how opposed the sticks are. A dot of -0.9
+                    // targets 0.27, and a dot of -1 targets the cap of 0.3.
+                    stretchMaterial.SetFloat("_Strength", Mathf.Lerp(stretchMaterial.GetFloat("_Strength"), Mathf.Clamp01(angleBetween * -1) * 0.3f, Time.deltaTime * 5f));
                     spriteAnimator.state = AnimationState.Stuck;
                 }
                 else
                 {
                     isStretching = false;
+                    stretchMaterial.SetFloat("_Strength", 0f);
                     spriteAnimator.state = AnimationState.Idle;
                 }
             }

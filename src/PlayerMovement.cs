@@ -132,7 +132,12 @@ namespace EvviTro
             }
 
             // Animation State Control
-            if (speed < 0.1f)
+            if (gotHit)
+            {
+                // Keeps the Stuck state that OnTriggerStay2D set instead of overwriting it.
+                SetAnimationState(AnimationState.Stuck, distractionActive, false);
+            }
+            else if (speed < 0.1f)
             {
                 // Below 0.1 counts as stopped, since the Lerp deceleration only approaches zero
                 // and never reaches it.
@@ -239,9 +244,9 @@ namespace EvviTro
                 }
             }
 
-            // While distracted the state passed in is never applied directly, so the distract
-            // variant set above stays.
-            if (!isDistracted)
+            // While distracted, or when mapping back, the state passed in is never applied
+            // directly, so the variant set above stays.
+            if (!isDistracted && !wasDistracted)
             {
                 spriteAnimator.state = state;
             }

@@ -226,9 +226,12 @@ namespace EvviTro.Tests
             Run(30);
             Assert.Equal(Vector2.zero, At("Amalgamation"));
             Assert.Equal(AnimationState.Stuck, body.GetComponent<SpriteAnimator>().state);
+            Material stretch = Get<SpriteRenderer>("Amalgamation").material;
+            Assert.InRange(stretch.GetFloat("_Strength"), 0.25f, 0.3f);
             Keys("D", "RightArrow");
             Run(120);
             Keys();
+            Assert.Equal(0f, stretch.GetFloat("_Strength"));
             Assert.True(At("Amalgamation").x > 2.5f);
             Assert.Equal(At("Amalgamation"), At("Player 2"));
             Spawn(Host.enemy, At("Amalgamation").x, 0);
