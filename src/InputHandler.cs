@@ -67,14 +67,7 @@ namespace EvviTro
 
         private bool CheckControllerInput()
         {
-
-            bool value = controller != null;
-            if (value)
-            {
-                value = controller.Move != Vector2.zero || controller.Distract;
-            }
-
-            return value;
+            return controller != null && (controller.Move != Vector2.zero || controller.Distract);
         }
     }
 }
