@@ -74,9 +74,9 @@ namespace EvviTro
             // fail, nothing spawns.
             for (int i = 0; i < 30; i++)
             {
-                Vector2 randomRange = center + Random.insideUnitCircle * range;
+                Vector2 randomPoint = center + Random.insideUnitCircle * range;
                 NavMeshHit hit;
-                if (NavMesh.SamplePosition(randomRange, out hit, 1.0f, NavMesh.AllAreas))
+                if (NavMesh.SamplePosition(randomPoint, out hit, 1.0f, NavMesh.AllAreas))
                 {
                     result = hit.position;
                     return true;
